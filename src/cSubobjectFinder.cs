@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class cSubobjectFinder
+{
+	private Transform m_founded;
+	
+	public cSubobjectFinder()
+	{
+	}
+	
+	/// <summary>
+	/// Searches descendants depth-first, not obj itself; returns null when nothing matches.
+	/// </summary>
+	public GameObject find(GameObject obj, string nm)
+	{
+		m_founded = null;
+
+		findSubTransform(obj, nm);
+		
+		if(m_founded)
+		{
+			return m_founded.gameObject;
+		}
+		return null;
+	}
+	
+	
+	private void findSubTransform(GameObject obj, string nm)
+	{
+		// Once m_founded is set, no further descent happens.
+		if (m_founded)
+		{
+			return;
+		}
+        foreach (Transform ve in obj.transform)
+		{
+			if (ve.name == nm)
+			{
+				m_founded = ve;
+				break;
+			}
+			findSubTransform(ve.gameObject, nm);
+		}
+	}
+}
