@@ -221,8 +221,9 @@ public class cModeRace : IRaceMode
 
         countdownCounter();
 
-        // HUD stats and waypoint tracking are skipped until the countdown reaches 1.
-        if (m_currentValue > 1) { return; }
+        // HUD stats and waypoint tracking are skipped while the help shows and until the countdown
+        // reaches 1.
+        if (m_currentValue > 1 || m_isShowFirstTimeMes) { return; }
 
         m_checkpointLabel.text = "" + (cGlobal.raceStartData.m_numCheckPoints - m_manager.checkPointsActivated);
         m_surviveTimer.text = m_manager.getSurviveTimeAsString();
