@@ -218,6 +218,7 @@ public class cRaceStarter : MonoBehaviour
 		string soundFile = "RaceGame/ExtremeRacersSoundtracks/music0" + rnd.Next(1, 4);
 		soundObj.clip = Resources.Load(soundFile) as AudioClip;
 		soundObj.loop = true;
+		soundObj.Play();
 
 		//destroy this starter script
 		Destroy(this);
