@@ -64,9 +64,23 @@ public class cRaceTest : cEngineTest
 		return mgr;
 	}
 
+	// A car from the example's prefab on flat ground, out of any race.
+	protected static GameObject spawnCar(bool isNight = false)
+	{
+		frames(0.1f);
+		cGlobal.resetStartData();
+		cGlobal.raceStartData.isNight = isNight;
+		BoxCollider ground = new GameObject("Ground").AddComponent<BoxCollider>();
+		ground.size = new Vector3(300, 1, 300);
+		ground.transform.position = new Vector3(0, -0.5f, 0);
+		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(cGlobal.getVehicalsDataPath() + "playerSport01"));
+		cEngine.runFrame(0.02f);
+		return car;
+	}
+
 	protected static string hud(string screenName, string labelName)
 	{
-		return shown(screenName).transform.FindChild(labelName).GetComponent<UILabel>().text;
+		return new cSubobjectFinder().find(shown(screenName), labelName).GetComponent<UILabel>().text;
 	}
 
 	protected void moveTo(int wayPoint)

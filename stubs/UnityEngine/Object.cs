@@ -164,6 +164,19 @@ namespace UnityEngine
 			return default(T);
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in m_components)
+			{
+				if (c is T t)
+				{
+					found.Add(t);
+				}
+			}
+			return found.ToArray();
+		}
+
 		public Rigidbody rigidbody
 		{
 			get { return GetComponent<Rigidbody>(); }
