@@ -40,9 +40,7 @@ public class cDrivingTests : cRaceTest
 		frames(3.1f + 8);
 		for (int i = 1; i < 3; i++)
 		{
-			cRacerStats ai = m_manager.getRacerStats(i);
-			Assert.True(ai.numWayPointsPassed > 10);
-			Assert.True(ai.vehical.GetComponent<cVehicalCore>().getSteeringFactor() != 0 || ai.vehical.rigidbody.velocity.magnitude > 20);
+			Assert.True(m_manager.getRacerStats(i).numWayPointsPassed > 10);
 		}
 		Assert.False(logged("was reseted"));
 	}

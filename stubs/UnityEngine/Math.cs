@@ -197,11 +197,6 @@ namespace UnityEngine
 		}
 
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
-
-		public override string ToString()
-		{
-			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 
 	public static class Mathf

@@ -49,7 +49,6 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public float radius = 0.5f;
 	}
 
 	public struct WheelFrictionCurve

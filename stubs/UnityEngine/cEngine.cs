@@ -504,7 +504,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Return, Escape, Space, P, R, UpArrow, DownArrow, LeftArrow, RightArrow }
+	public enum KeyCode { Return, Escape, Space, P, R }
 
 	public static class Input
 	{
