@@ -33,9 +33,11 @@ public class cEngineTest : IDisposable
 		m_global = cExampleHost.boot();
 	}
 
+	// No callback of the game threw along the way.
 	public void Dispose()
 	{
 		Directory.Delete(m_dataPath, true);
+		Assert.DoesNotContain(cEngine.m_log, line => line.StartsWith("ERROR"));
 	}
 
 	protected static void frames(float seconds)

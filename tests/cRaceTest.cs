@@ -9,14 +9,20 @@ public class cRaceTest : cEngineTest
 	protected cRaceManager m_manager;
 	protected GameObject m_player;
 
-	protected void startRace(bool seenHelp = true, int nextTrack = 0, Action<cRaceStartData> setup = null)
+	// The profile "Ann", current, as the profile screen would leave it.
+	protected static void chooseProfile(bool seenHelp = true)
 	{
-		frames(0.1f);
 		cProfileManager profiles = new cProfileManager();
 		profiles.addProfile("Ann");
 		profiles.setCurrentProfile("Ann");
 		profiles.getCurrentProfile().firstTime = seenHelp ? 0 : 1;
 		profiles.save();
+	}
+
+	protected void startRace(bool seenHelp = true, int nextTrack = 0, Action<cRaceStartData> setup = null)
+	{
+		frames(0.1f);
+		chooseProfile(seenHelp);
 
 		m_global.changeGUI(m_global.m_uiSelectTrack);
 		frames(0.04f);

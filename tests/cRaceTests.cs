@@ -11,13 +11,14 @@ public class cRaceTests : cRaceTest
 	public void loadingShowsOneModeIconThenLoadsTheRace(float surviveTimer, int checkPoints, int racers, string icon, string sprite)
 	{
 		frames(0.1f);
+		chooseProfile();
 		cGlobal.resetStartData();
 		cRaceStartData data = cGlobal.raceStartData;
 		data.m_sceneName = "Track01";
 		data.m_spriteName = sprite;
 		data.m_surviveTimer = surviveTimer;
 		data.m_numCheckPoints = checkPoints;
-		data.m_racersNames = new string[racers];
+		data.m_racersNames = new string[] { "playerSport01", "playerSport01", "playerSport01" }[..racers];
 		m_global.changeGUI(m_global.m_uiLoading);
 		frames(0.1f);
 
@@ -38,9 +39,8 @@ public class cRaceTests : cRaceTest
 	public void raceSetupPlacesTheCarsAndLoadsTheTrack()
 	{
 		cGlobal.setCarBodyColor(new Color(0, 1, 0, 1));
+		chooseProfile();
 		cProfileManager profiles = new cProfileManager();
-		profiles.addProfile("Ann");
-		profiles.setCurrentProfile("Ann");
 		profiles.getCurrentProfile().setUpgrades("playerSport01", 0, 2);
 		profiles.save();
 		startRace(nextTrack: 1);
@@ -80,7 +80,6 @@ public class cRaceTests : cRaceTest
 		startRace(seenHelp: false);
 		frames(1);
 		Assert.True(shown("UIGame").transform.FindChild("FirstTimeHelp").gameObject.activeSelf);
-		Assert.DoesNotContain(cEngine.m_log, line => line.StartsWith("ERROR"));
 		cEngine.pressKey(KeyCode.Space);
 		frames(0.04f);
 		cEngine.releaseKey(KeyCode.Space);
