@@ -11,7 +11,6 @@ public static class Program
 
 	public static int Main()
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		cGlobal global = cExampleHost.boot();
 		cEngine.runFrame(c_frameTime);

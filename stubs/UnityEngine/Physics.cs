@@ -160,6 +160,8 @@ namespace UnityEngine
 				t.rotation = Quaternion.Euler(rb.angularVelocity * (float)(dt * 180 / Math.PI)) * t.rotation;
 			}
 
+			// pairs whose box or body is gone are dropped
+			m_inside.RemoveWhere(pair => !pair.Key || !pair.Value);
 			foreach (BoxCollider box in new List<BoxCollider>(cEngine.sceneComponents<BoxCollider>()))
 			{
 				if (!box.isTrigger)
@@ -169,7 +171,7 @@ namespace UnityEngine
 				foreach (Rigidbody rb in bodies)
 				{
 					KeyValuePair<BoxCollider, Rigidbody> pair = new KeyValuePair<BoxCollider, Rigidbody>(box, rb);
-					bool inside = box && rb && rb.gameObject.activeInHierarchy && box.gameObject.activeInHierarchy && box.contains(rb.transform.position);
+					bool inside = rb.gameObject.activeInHierarchy && box.gameObject.activeInHierarchy && box.contains(rb.transform.position);
 					if (inside && m_inside.Add(pair))
 					{
 						cEngine.sendToBehaviours(box.gameObject, "OnTriggerEnter", rb.GetComponent<Collider>());
