@@ -319,7 +319,7 @@ public static class cExampleHost
 
 	/// <summary>
 	/// A race scene: route objects, the starter with its start points and finish, the camera, the
-	/// ground; the first track also has pickups, a slow area and a reset area.
+	/// ground; the first track also has pickups, a slow area, a reset area and a wall past it.
 	/// </summary>
 	private static void buildRace(string trackFile, int direction, bool isNight, Vector3 finish, float heading, bool withExtras)
 	{
@@ -362,6 +362,7 @@ public static class cExampleHost
 			slow.AddComponent<MeshRenderer>();
 			slow.AddComponent<cAISlowTrigger>();
 			box("ResetArea", null, new Vector3(45, 1, 150), new Vector3(20, 4, 20), true).gameObject.AddComponent<cResetTrigger>();
+			box("Wall", null, new Vector3(45, 1, 165), new Vector3(20, 4, 2), false);
 		}
 	}
 }

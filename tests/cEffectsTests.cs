@@ -86,20 +86,32 @@ public class cEffectsTests : cRaceTest
 	}
 
 	[Fact]
-	public void hardHitsOnTheBodyMakeSoundAndSparksThatGo()
+	public void hittingTheWallAtSpeedMakesSoundAndSparksThatGoButATouchDoesNot()
 	{
-		GameObject car = spawnCar();
-		Collision hit = new Collision();
-		hit.contacts = new ContactPoint[] { new ContactPoint { point = new Vector3(1, 0.5f, 2), thisCollider = car.GetComponent<BoxCollider>() } };
-		hit.relativeVelocity = new Vector3(0, 0, 2.9f);
-		car.SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
+		startRace();
+		frames(3.1f);
+		Vector3 start = m_player.transform.position;
+		float wallFront = GameObject.Find("Wall").transform.position.z - 1;
+		cEngine.setAxis("Vertical", 1);
+		m_player.transform.position = new Vector3(start.x, start.y, wallFront - 0.3f);
+		frames(0.3f);
+		Assert.True(m_player.transform.position.z > wallFront);
 		Assert.Null(GameObject.Find("Sparks(Clone)"));
+		Assert.DoesNotContain(m_player.GetComponents<AudioSource>(), s => s.clip != null && s.isPlaying);
 
-		hit.relativeVelocity = new Vector3(0, 0, 3);
-		car.SendMessage("OnCollisionEnter", hit, SendMessageOptions.DontRequireReceiver);
-		Assert.Equal("(1.0, 0.5, 2.0)", GameObject.Find("Sparks(Clone)").transform.position.ToString());
-		Assert.Contains(car.GetComponents<AudioSource>(), s => s.clip != null && s.isPlaying);
-		frames(1.9f);
+		// full throttle from rest 64 m before the wall
+		m_player.transform.position = new Vector3(start.x, start.y, wallFront - 64);
+		m_player.rigidbody.velocity = Vector3.zero;
+		frames(4.4f);
+		Assert.Null(GameObject.Find("Sparks(Clone)"));
+		Assert.DoesNotContain(m_player.GetComponents<AudioSource>(), s => s.clip != null && s.isPlaying);
+		frames(0.2f);
+		Vector3 sparks = GameObject.Find("Sparks(Clone)").transform.position;
+		Assert.Equal(start.x, sparks.x, 3);
+		Assert.Equal(start.y + 0.5f, sparks.y, 3);
+		Assert.InRange(sparks.z, wallFront, wallFront + 0.6f);
+		Assert.Contains(m_player.GetComponents<AudioSource>(), s => s.clip != null && s.isPlaying);
+		frames(1.8f);
 		Assert.NotNull(GameObject.Find("Sparks(Clone)"));
 		frames(0.2f);
 		Assert.Null(GameObject.Find("Sparks(Clone)"));

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's physics, kept plain: bodies turn forces into velocity and
 // velocity into motion, grounded wheels grip sideways, trigger boxes report bodies entering and
-// leaving, and rays hit solid boxes. No gravity, no collision solver.
+// leaving, solid boxes report bodies running into them, and rays hit solid boxes. No gravity, no
+// collision response.
 using System;
 using System.Collections.Generic;
 
@@ -70,7 +71,7 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public ContactPoint[] contacts = new ContactPoint[0];
+		public ContactPoint[] contacts;
 		public Vector3 relativeVelocity;
 	}
 
@@ -164,24 +165,55 @@ namespace UnityEngine
 			m_inside.RemoveWhere(pair => !pair.Key || !pair.Value);
 			foreach (BoxCollider box in new List<BoxCollider>(cEngine.sceneComponents<BoxCollider>()))
 			{
-				if (!box.isTrigger)
-				{
-					continue;
-				}
 				foreach (Rigidbody rb in bodies)
 				{
+					// A trigger box takes the body's position; a solid box the centre of the body's
+					// own solid box, when that box is on another object.
+					BoxCollider hull = rb.GetComponent<BoxCollider>();
+					Vector3 point = rb.transform.position;
+					if (!box.isTrigger)
+					{
+						if (!hull || hull.isTrigger || hull.gameObject == box.gameObject)
+						{
+							continue;
+						}
+						point = rb.transform.TransformPoint(hull.center);
+					}
 					KeyValuePair<BoxCollider, Rigidbody> pair = new KeyValuePair<BoxCollider, Rigidbody>(box, rb);
-					bool inside = rb.gameObject.activeInHierarchy && box.gameObject.activeInHierarchy && box.contains(rb.transform.position);
+					bool inside = rb.gameObject.activeInHierarchy && box.gameObject.activeInHierarchy && box.contains(point);
 					if (inside && m_inside.Add(pair))
 					{
-						cEngine.sendToBehaviours(box.gameObject, "OnTriggerEnter", rb.GetComponent<Collider>());
+						if (box.isTrigger)
+						{
+							cEngine.sendToBehaviours(box.gameObject, "OnTriggerEnter", rb.GetComponent<Collider>());
+						}
+						else
+						{
+							cEngine.sendToBehaviours(rb.gameObject, "OnCollisionEnter", collision(rb, hull, point, box));
+						}
 					}
-					else if (!inside && m_inside.Remove(pair))
+					else if (!inside && m_inside.Remove(pair) && box.isTrigger)
 					{
 						cEngine.sendToBehaviours(box.gameObject, "OnTriggerExit", rb.GetComponent<Collider>());
 					}
 				}
 			}
+		}
+
+		// One contact at the centre of the body's box; no collision response.
+		private static Collision collision(Rigidbody rb, BoxCollider hull, Vector3 point, BoxCollider other)
+		{
+			ContactPoint contact = new ContactPoint();
+			contact.point = point;
+			contact.thisCollider = hull;
+			Collision hit = new Collision();
+			hit.contacts = new ContactPoint[] { contact };
+			hit.relativeVelocity = rb.velocity;
+			if (other.rigidbody)
+			{
+				hit.relativeVelocity -= other.rigidbody.velocity;
+			}
+			return hit;
 		}
 
 		private static IEnumerable<WheelCollider> wheelsOf(Transform t)
