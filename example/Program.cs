@@ -67,7 +67,9 @@ public static class Program
 				cEngine.runFrame(c_frameTime);
 				break;
 			case "racers":
-				cGlobal.raceStartData.m_racersNames = words[1..];
+				string[] racers = new string[words.Length - 1];
+				Array.Copy(words, 1, racers, 0, racers.Length);
+				cGlobal.raceStartData.m_racersNames = racers;
 				break;
 			case "profile":
 				cProfileManager profiles = new cProfileManager();

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// What the menus choose for the next race: scene, mode, racers, laps and rewards.
 /// </summary>

@@ -137,8 +137,9 @@ namespace UnityEngine
 				Vector3 r = this * new Vector3(1, 0, 0);
 				Vector3 u = this * Vector3.up;
 				Vector3 f = this * Vector3.forward;
-				double ex, ey, ez;
-				ex = Math.Asin(Math.Max(-1, Math.Min(1, -f.y)));
+				double ex = Math.Asin(Math.Max(-1, Math.Min(1, -f.y)));
+				double ey;
+				double ez;
 				if (Math.Abs(f.y) < 0.9999f)
 				{
 					ey = Math.Atan2(f.x, f.z);

@@ -11,18 +11,12 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int width;
-		public int height;
-		public int depth;
 		public bool isCubemap;
 		// The face mask of each render into this texture.
 		public List<int> m_renderedFaces = new List<int>();
 
 		public RenderTexture(int width, int height, int depth)
 		{
-			this.width = width;
-			this.height = height;
-			this.depth = depth;
 		}
 	}
 
@@ -44,12 +38,35 @@ namespace UnityEngine
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
 		}
 
-		public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
-		public Color GetColor(string propertyName) { Color c; m_colors.TryGetValue(propertyName, out c); return c; }
-		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { float f; m_floats.TryGetValue(propertyName, out f); return f; }
-		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { Texture t; m_textures.TryGetValue(propertyName, out t); return t; }
+		public void SetColor(string propertyName, Color color)
+		{
+			m_colors[propertyName] = color;
+		}
+
+		public Color GetColor(string propertyName)
+		{
+			return m_colors.GetValueOrDefault(propertyName);
+		}
+
+		public void SetFloat(string propertyName, float value)
+		{
+			m_floats[propertyName] = value;
+		}
+
+		public float GetFloat(string propertyName)
+		{
+			return m_floats.GetValueOrDefault(propertyName);
+		}
+
+		public void SetTexture(string propertyName, Texture texture)
+		{
+			m_textures[propertyName] = texture;
+		}
+
+		public Texture GetTexture(string propertyName)
+		{
+			return m_textures.GetValueOrDefault(propertyName);
+		}
 	}
 
 	public class Renderer : Behaviour
@@ -60,7 +77,6 @@ namespace UnityEngine
 		public Material sharedMaterial
 		{
 			get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-			set { sharedMaterials = new Material[] { value }; }
 		}
 
 		// Each renderer gets its own copies of its shared materials on first use.

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum PrimitiveType { Sphere, Capsule }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute {}
@@ -34,7 +34,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool aAlive = a, bAlive = b;
+			bool aAlive = a;
+			bool bAlive = b;
 			if (!aAlive || !bAlive)
 			{
 				return aAlive == bAlive;
@@ -156,9 +157,9 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components)
 			{
-				if (c is T found)
+				if (c is T)
 				{
-					return found;
+					return (T)(object)c;
 				}
 			}
 			return default(T);
@@ -169,9 +170,9 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			foreach (Component c in m_components)
 			{
-				if (c is T t)
+				if (c is T)
 				{
-					found.Add(t);
+					found.Add((T)(object)c);
 				}
 			}
 			return found.ToArray();
@@ -371,15 +372,7 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-			{
-				m_localRotation = m_localRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			m_localRotation = m_localRotation * Quaternion.Euler(eulers);
 		}
 
 		public Vector3 TransformPoint(Vector3 point)

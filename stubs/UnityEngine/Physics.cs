@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration }
+	public enum ForceMode { Acceleration }
 
 	public class Rigidbody : Component
 	{
@@ -19,15 +19,14 @@ namespace UnityEngine
 		internal Vector3 m_angularAcceleration;
 
 		// The force is given in the body's own axes.
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		public void AddRelativeForce(Vector3 force)
 		{
-			Vector3 world = transform.rotation * force;
-			m_acceleration += mode == ForceMode.Force ? world / mass : world;
+			m_acceleration += transform.rotation * force / mass;
 		}
 
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			m_angularAcceleration += mode == ForceMode.Force ? torque / mass : torque;
+			m_angularAcceleration += torque;
 		}
 	}
 
@@ -60,7 +59,12 @@ namespace UnityEngine
 	public class WheelCollider : Collider
 	{
 		public bool isGrounded;
-		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1 };
+		public WheelFrictionCurve sidewaysFriction;
+
+		public WheelCollider()
+		{
+			sidewaysFriction.stiffness = 1;
+		}
 	}
 
 	public struct ContactPoint
@@ -105,8 +109,11 @@ namespace UnityEngine
 				Transform t = box.transform;
 				Vector3 o = t.InverseTransformPoint(origin) - box.center;
 				Vector3 d = t.InverseTransformPoint(origin + dir) - t.InverseTransformPoint(origin);
-				float near = 0, far = best;
-				float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { box.size.x / 2, box.size.y / 2, box.size.z / 2 };
+				float near = 0;
+				float far = best;
+				float[] os = { o.x, o.y, o.z };
+				float[] ds = { d.x, d.y, d.z };
+				float[] hs = { box.size.x / 2, box.size.y / 2, box.size.z / 2 };
 				for (int i = 0; i < 3 && near <= far; i++)
 				{
 					if (Math.Abs(ds[i]) < 1e-9)
@@ -117,7 +124,8 @@ namespace UnityEngine
 						}
 						continue;
 					}
-					float t1 = (-hs[i] - os[i]) / ds[i], t2 = (hs[i] - os[i]) / ds[i];
+					float t1 = (-hs[i] - os[i]) / ds[i];
+					float t2 = (hs[i] - os[i]) / ds[i];
 					near = Math.Max(near, Math.Min(t1, t2));
 					far = Math.Min(far, Math.Max(t1, t2));
 				}

@@ -139,7 +139,8 @@ namespace UnityEngine
 
 		public static void runFor(float seconds, float dt = 0.02f)
 		{
-			for (int i = 0, n = (int)Math.Round(seconds / dt); i < n; i++)
+			int n = (int)Math.Round(seconds / dt);
+			for (int i = 0; i < n; i++)
 			{
 				runFrame(dt);
 			}
@@ -208,9 +209,9 @@ namespace UnityEngine
 				{
 					foreach (Component c in go.m_components.ToArray())
 					{
-						if (c is T found)
+						if (c is T)
 						{
-							yield return found;
+							yield return (T)(object)c;
 						}
 					}
 				}
