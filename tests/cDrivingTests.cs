@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,12 @@ public class cDrivingTests : cRaceTest
 		frames(0.1f);
 		Assert.Equal(0.6f, core.getSteeringFactor(), 3);
 		frames(0.2f);
+		Assert.Equal(0f, core.getSteeringFactor());
+		cEngine.setAxis("Horizontal", -1);
+		frames(0.5f);
+		Assert.Equal(-1f, core.getSteeringFactor());
+		cEngine.setAxis("Horizontal", 0);
+		frames(0.3f);
 		Assert.Equal(0f, core.getSteeringFactor());
 
 		player.m_steerUp = 0;
@@ -68,16 +75,21 @@ public class cDrivingTests : cRaceTest
 	public void stalledAiBacksUpThenRespawnsSoonerWhenFarBehind(int place, float stillThere, float respawned)
 	{
 		GameObject car = spawnCar();
-		foreach (Transform wheel in car.GetComponent<cVehicalCore>().m_drivingWheelsColliders)
-		{
-			wheel.GetComponent<WheelCollider>().isGrounded = false;
-		}
+		// an engine too weak to get the car going: it stalls
+		cVehicalCore core = car.GetComponent<cVehicalCore>();
+		core.m_enginePower = 1;
 		cAIVehicalCtrl ai = car.AddComponent<cAIVehicalCtrl>();
 		ai.m_vehical = car;
 		ai.m_trackData = new cTrackData(circleTrack(36), 1);
 		ai.m_myPlace = place;
 		ai.m_playerPlace = 1;
-		frames(stillThere);
+		bool backedUp = false;
+		for (int i = 0; i < (int)Math.Round(stillThere / 0.02f); i++)
+		{
+			cEngine.runFrame(0.02f);
+			backedUp |= core.isBackMove();
+		}
+		Assert.Equal(place == 1, backedUp);
 		Assert.False(logged("was reseted"));
 		frames(respawned - stillThere);
 		Assert.True(logged("Vehical 'playerSport01(Clone)' was reseted"));

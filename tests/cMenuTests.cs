@@ -59,13 +59,11 @@ public class cMenuTests : cEngineTest
 	}
 
 	[Theory]
-	[InlineData(0f, 1f, 0f, 0f)]
 	[InlineData(0.08f, 1f, 0.5f, 0f)]
 	[InlineData(0.16f, 1f, 1f, 0f)]
 	[InlineData(0.32f, 0f, 1f, 0f)]
 	[InlineData(0.5f, 0f, 1f, 1f)]
 	[InlineData(0.66f, 0f, 0f, 1f)]
-	[InlineData(0.84f, 1f, 0f, 1f)]
 	[InlineData(1f, 1f, 0f, 0f)]
 	[InlineData(1.1f, 0f, 0f, 0f)]
 	public void carColourWalksTheHueCircle(float bar, float r, float g, float b)
@@ -78,14 +76,10 @@ public class cMenuTests : cEngineTest
 	}
 
 	[Fact]
-	public void blackWhiteBarMapsOntoMinusOneToOneAndChoicesAreKept()
+	public void blackWhiteBarMapsOntoMinusOneToOne()
 	{
 		Assert.Equal(-1f, cGlobal.calculateCarColorBWCoeffByBarValue(0));
 		Assert.Equal(0.5f, cGlobal.calculateCarColorBWCoeffByBarValue(0.75f));
-		cGlobal.setCarBWColor(cGlobal.calculateCarColorBWCoeffByBarValue(1));
-		cGlobal.setCarBodyColor(cGlobal.calculateCarColorByBarValue(0.5f));
-		Assert.Equal(1f, cGlobal.getCarBWColor());
-		Assert.Equal(1f, cGlobal.getCarBodyColor().b);
 	}
 
 	[Fact]

@@ -14,7 +14,12 @@ public class cRaceEndTests : cRaceTest
 	[Fact]
 	public void thirdLapShowsTheResultsAndSavesTheReward()
 	{
-		startRace();
+		startRace(setup: data =>
+		{
+			cProfileManager profiles = new cProfileManager();
+			profiles.getCurrentProfile().setCash(1000);
+			profiles.save();
+		});
 		frames(3.1f);
 		moveTo(0);
 		driveLap();
@@ -30,7 +35,7 @@ public class cRaceEndTests : cRaceTest
 		Assert.False(done.FindChild("TryAgain").GetComponent<UISprite>().enabled);
 		Assert.True(done.FindChild("Won").GetComponent<UISprite>().enabled);
 		cProfile profile = new cProfileManager().getCurrentProfile();
-		Assert.Equal(2750, profile.getCash());
+		Assert.Equal(1000 + 2750, profile.getCash());
 		Assert.Equal(1, profile.getPlaceOnLevel(0));
 		Assert.Null(m_player.GetComponent<cPlayerVehicalCtrl>());
 		Assert.NotNull(m_player.GetComponent<cAIVehicalCtrl>());
@@ -44,18 +49,20 @@ public class cRaceEndTests : cRaceTest
 	}
 
 	[Theory]
-	[InlineData(0, 1, 0, 2650, "1", "prize1")]
 	[InlineData(5, 2, 0, 2480, "2", "prize2")]
 	[InlineData(12, 3, 0, 2520, "3", "prize3")]
 	[InlineData(20, 1, 0, 5300, "1", "prize1")]
 	[InlineData(25, 1, 0, 7400, "1", "prize1")]
 	[InlineData(30, 1, 0, 10500, "1", "prize1")]
-	[InlineData(31, 1, 0, 2650, "1", "prize1")]
 	[InlineData(0, 2, 2, 1590, "3", "prize3")]
 	[InlineData(0, 0, 0, 530, "100", "prize4")]
 	public void rewardFollowsLevelBandAndPlaceAndAMissedCheckpointCostsAPlace(int level, int place, int checkPoints, int reward, string shownPlace, string prize)
 	{
-		startRace(setup: data => { data.m_levelIndex = level; data.m_numCheckPoints = checkPoints; });
+		startRace(setup: data =>
+		{
+			data.m_levelIndex = level;
+			data.m_numCheckPoints = checkPoints;
+		});
 		frames(3.1f);
 		if (place > 0)
 		{

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,8 @@ public class cRaceTests : cRaceTest
 		data.m_spriteName = sprite;
 		data.m_surviveTimer = surviveTimer;
 		data.m_numCheckPoints = checkPoints;
-		data.m_racersNames = new string[] { "playerSport01", "playerSport01", "playerSport01" }[..racers];
+		data.m_racersNames = new string[racers];
+		Array.Fill(data.m_racersNames, "playerSport01");
 		m_global.changeGUI(m_global.m_uiLoading);
 		frames(0.1f);
 

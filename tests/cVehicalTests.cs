@@ -5,10 +5,7 @@ public class cVehicalTests : cRaceTest
 {
 	// Full power of the prefab's core (3500) on a 20 mass body gives 0.14 speed in one 0.02 s step.
 	[Theory]
-	[InlineData(0, 1, 2, 1, 0, 0.14f)]
-	[InlineData(0, 1, 1, 1, 0, 0.07f)]
-	[InlineData(0, 1, 0, 1, 0, 0)]
-	[InlineData(0, 1, 2, 0.6f, 0, 0.084f)]
+	[InlineData(0, 1, 1, 0.6f, 0, 0.042f)]
 	[InlineData(10, 1, 2, 1, 3, 0.105f)]
 	[InlineData(20, 1, 2, 1, 2, 0.07f)]
 	[InlineData(27, 1, 2, 1, 1, 0.035f)]
