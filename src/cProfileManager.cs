@@ -19,8 +19,7 @@ public class cProfileManager {
 	
 	public cProfileManager()
 	{
-		// No separator is added, so the file name is appended straight onto the folder path.
-		m_filename = Application.persistentDataPath + "profiles.xml";
+		m_filename = Path.Combine(Application.persistentDataPath, "profiles.xml");
 		
 		// Loading in the constructor means a missing file is created at once.
 		load();

@@ -18,7 +18,7 @@ public class cEngineTest : IDisposable
 	public cEngineTest()
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		m_dataPath = Path.Combine(Path.GetTempPath(), "racegame-" + Guid.NewGuid().ToString("N")) + "/";
+		m_dataPath = Path.Combine(Path.GetTempPath(), "racegame-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_dataPath);
 		Environment.SetEnvironmentVariable("RACEGAME_DATA_PATH", m_dataPath);
 

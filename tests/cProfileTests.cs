@@ -5,7 +5,7 @@ public class cProfileTests : cEngineTest
 {
 	private string profilesFile()
 	{
-		return m_dataPath + "profiles.xml";
+		return Path.Combine(m_dataPath, "profiles.xml");
 	}
 
 	[Fact]
