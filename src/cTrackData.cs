@@ -79,9 +79,9 @@ public class cTrackData : ScriptableObject
 					break;	//quest for wrong format
 				}
 				
-				float x = float.Parse(arrTokens[2]);
-				float y = float.Parse(arrTokens[3]);
-				float z = float.Parse(arrTokens[4]);
+				float x = float.Parse(arrTokens[2], System.Globalization.CultureInfo.InvariantCulture);
+				float y = float.Parse(arrTokens[3], System.Globalization.CultureInfo.InvariantCulture);
+				float z = float.Parse(arrTokens[4], System.Globalization.CultureInfo.InvariantCulture);
 				
 				m_wayPoints[wayPointCounter] = new cWayPoint();
 				m_wayPoints[wayPointCounter].x = x;
@@ -92,6 +92,9 @@ public class cTrackData : ScriptableObject
 				++wayPointCounter;
 			}
 		}
+		
+		// Keeps only the points read; with no count line there are none.
+		System.Array.Resize(ref m_wayPoints, wayPointCounter);
 		
 		if (!m_isOK)
 		{

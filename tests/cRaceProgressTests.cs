@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -112,5 +113,18 @@ public class cRaceProgressTests : cRaceTest
 		Assert.Equal("(40.0, 0.0, 0.0)", track.getWayPoint(0).position.ToString());
 		Assert.Equal(1, track.getWayPoint(1).index);
 		Assert.Same(track.getWayPoint(0), track.getNextWayPoint(2));
+	}
+
+	[Fact]
+	public void trackFilesReadDotDecimalsInAnyLocaleAndKeepThePointsBeforeAnError()
+	{
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		cTrackData track = new cTrackData(new TextAsset("*SHAPE_VERTEXCOUNT 3\n*SHAPE_VERTEX_KNOT 0 10.5 20 30\n*SHAPE_VERTEX_KNOT 2 0 0 0"), 1);
+		Assert.Equal(1, track.getNumWayPoints());
+		Assert.Equal(-1.05f, track.getWayPoint(0).position.x, 3);
+		Assert.Equal(0, new cTrackData(new TextAsset("no count line"), 1).getNumWayPoints());
 	}
 }
