@@ -14,7 +14,7 @@ public class RealtimeCubemap : MonoBehaviour {
 	private RenderTexture rtex;
 	private GameObject go;
 	
-	private void Start () {
+	private void OnEnable () {
 		if (!cam) {
 			//Create camera for rendering
 			go = new GameObject( "CubemapCamera", typeof( Camera ) );
@@ -57,6 +57,7 @@ public class RealtimeCubemap : MonoBehaviour {
 	
 	private void OnDisable () {
 		DestroyImmediate( cam );
+		Destroy( go );
 		DestroyImmediate( rtex );
 	}
 }

@@ -130,5 +130,13 @@ public class cEffectsTests : cRaceTest
 		cEngine.runFrame(0.02f);
 		cEngine.runFrame(0.02f);
 		Assert.Equal(new int[] { 63, 1 << (Time.frameCount - 1) % 6, 1 << Time.frameCount % 6 }, texture.m_renderedFaces);
+
+		// Switched off and on again, it renders into a new cubemap with a new camera.
+		cubemap.gameObject.SetActive(false);
+		cubemap.gameObject.SetActive(true);
+		cEngine.runFrame(0.02f);
+		Assert.False(texture);
+		texture = (RenderTexture)cubemap.renderer.sharedMaterial.GetTexture("_Cube");
+		Assert.Equal(new int[] { 63, 1 << Time.frameCount % 6 }, texture.m_renderedFaces);
 	}
 }

@@ -129,9 +129,9 @@ namespace UnityEngine
 			}
 			bool wasActive = activeInHierarchy;
 			m_activeSelf = value;
-			if (wasActive)
+			if (wasActive != activeInHierarchy)
 			{
-				cEngine.sendDisable(this);
+				cEngine.sendActive(this, value ? "OnEnable" : "OnDisable");
 			}
 		}
 

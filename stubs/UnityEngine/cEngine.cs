@@ -95,6 +95,7 @@ namespace UnityEngine
 				if (!b.m_started && isCalled(b))
 				{
 					b.m_started = true;
+					call(b, "OnEnable");
 					IEnumerator routine = call(b, "Start") as IEnumerator;
 					if (routine != null && step(routine))
 					{
@@ -327,22 +328,23 @@ namespace UnityEngine
 			}
 		}
 
-		// Calls OnDisable on the enabled behaviours of a hierarchy that stops being active.
-		internal static void sendDisable(GameObject go)
+		// Calls OnEnable or OnDisable on the enabled behaviours of a hierarchy that starts or stops
+		// being active; one not started yet gets its first OnEnable when it starts.
+		internal static void sendActive(GameObject go, string methodName)
 		{
 			foreach (Component c in go.m_components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
-				if (b && b.enabled)
+				if (b && b.enabled && (b.m_started || methodName == "OnDisable"))
 				{
-					call(b, "OnDisable");
+					call(b, methodName);
 				}
 			}
 			foreach (Transform child in go.transform)
 			{
 				if (child.gameObject.m_activeSelf)
 				{
-					sendDisable(child.gameObject);
+					sendActive(child.gameObject, methodName);
 				}
 			}
 		}
@@ -367,7 +369,7 @@ namespace UnityEngine
 			{
 				if (go.activeInHierarchy)
 				{
-					sendDisable(go);
+					sendActive(go, "OnDisable");
 				}
 				go.transform.setParent(null, false);
 				markDestroyed(go);
