@@ -14,7 +14,7 @@ public class cBonusTrigger : MonoBehaviour
         if (other.gameObject.name == "player")
         {
 			GameObject manager = GameObject.Find("RaceManager");
-			cRaceManager raceManager = manager.GetComponent<cRaceManager>();
+			cRaceManager raceManager = manager ? manager.GetComponent<cRaceManager>() : null;
 			
 			if(raceManager)
 			{
