@@ -67,7 +67,7 @@ public class IVehicalCtrl : MonoBehaviour
 		m_vehical.transform.position = newPos;
 		m_vehical.transform.forward = newForvard;
 		// Zeroing velocity keeps the car from carrying its old speed into the respawn.
-		m_vehical.rigidbody.velocity = new Vector3(0f, 0f, 0f);
+		m_vehical.rigidbody.velocity = Vector3.zero;
 		
 		Debug.Log("Vehical '" + m_vehical.name + "' was reseted");
 	}

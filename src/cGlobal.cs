@@ -28,7 +28,7 @@ public class cGlobal : MonoBehaviour
     public static int g_lastColorIndex = 0;
 	
 	// car color
-	private static Color m_carBodyColor = new Color(1, 0, 0, 1);
+	private static Color m_carBodyColor = Color.red;
 	private static float m_carBWColorAddValue = 0; // -1 - 1 - mean black -> white
 	
     // for pause state
@@ -336,7 +336,7 @@ public class cGlobal : MonoBehaviour
     {
         // Bands are 0.16 or 0.18 wide; the points must stay ascending.
         float[] colorPoints = { 0f, 0.16f, 0.32f, 0.5f, 0.66f, 0.84f, 1f };
-        Color col = new Color(0f, 0f, 0f, 1f);
+        Color col = Color.black;
         if (scrollValue >= 0f && scrollValue < colorPoints[1])
         {
             col.r = 1;

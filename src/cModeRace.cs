@@ -210,7 +210,7 @@ public class cModeRace : IRaceMode
                 // same spot.
                 obj.transform.parent = m_moneyUpMes.transform.parent;
                 obj.transform.position = m_moneyUpMes.transform.position;
-                obj.transform.localScale = new Vector3(1, 1, 1);
+                obj.transform.localScale = Vector3.one;
                 obj.SetActive(true);
             }
 

@@ -369,15 +369,12 @@ public class cRaceManager : MonoBehaviour
 			return;
 		}
 		
-		float minFov = 90f;
-		float maxFov = 100f;
-		float maxTrackingSpeed = 20f;
 		GameObject traked = m_racers[m_trakingIndex].vehical;
 		float speed = traked.rigidbody.velocity.magnitude;
 		// Maps speed to field of view: 0 gives 90 and 20 units/s gives 100; faster speeds go past
 		// 100 with no clamp.
-		float velCoeff = speed / maxTrackingSpeed;
-		cam.fov = minFov + velCoeff * (maxFov - minFov);
+		float velCoeff = speed / cConstants.c_speedForMaxFOV;
+		cam.fov = cConstants.c_minFOV + velCoeff * (cConstants.c_maxFOV - cConstants.c_minFOV);
 	}
 
 	public int playerIndex

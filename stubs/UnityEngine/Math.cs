@@ -18,6 +18,7 @@ namespace UnityEngine
 		}
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
+		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
@@ -198,6 +199,7 @@ namespace UnityEngine
 		}
 
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
+		public static Color black { get { return new Color(0, 0, 0, 1); } }
 	}
 
 	public static class Mathf
