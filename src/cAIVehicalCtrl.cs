@@ -136,7 +136,7 @@ public class cAIVehicalCtrl : IVehicalCtrl
 	    else
 	    {
 	        // speed up
-	        m_speedUpCoeff += Time.deltaTime * 2f; ;
+	        m_speedUpCoeff += Time.deltaTime * 2f;
 	    }
         // check for full speed conditions
         if (m_speedUpCoeff > 1)

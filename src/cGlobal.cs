@@ -318,14 +318,8 @@ public class cGlobal : MonoBehaviour
     /// </summary>
     public static float calculateCarColorBWCoeffByBarValue(float scrollValue)
     {
-        float coeff;
-
         // colors are: bl->wh
-        {
-            coeff = 2 * scrollValue - 1;
-        }
-
-        return coeff;
+        return 2 * scrollValue - 1;
     }
 
     /// <summary>
@@ -372,7 +366,7 @@ public class cGlobal : MonoBehaviour
         {
             col.r = 1;
             col.g = 0;
-            col.b = 1 - (scrollValue - colorPoints[5]) / (colorPoints[6] - colorPoints[5]); ;
+            col.b = 1 - (scrollValue - colorPoints[5]) / (colorPoints[6] - colorPoints[5]);
         }
         // Values outside 0..1 match no band and return opaque black.
         return col;

@@ -275,7 +275,6 @@ public class cProfile {
 			curNode = new stCarUpgrade();
 			curNode.carName = carName;
 			m_upgrades.AddLast(curNode);
-			curNode = m_upgrades.Last.Value;
 		}
 		
 		curNode.levels[upgradeIndex] = level;

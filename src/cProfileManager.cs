@@ -117,9 +117,7 @@ public class cProfileManager {
 			return;
 		}
 		
-		string filename = m_filename;
-		
-		StreamWriter sWriter = new StreamWriter(filename);
+		StreamWriter sWriter = new StreamWriter(m_filename);
 		
 		sWriter.WriteLine("<?xml version='1.0' encoding='windows-1251'?>\n");
 		sWriter.WriteLine("<profiles>\n");
@@ -142,9 +140,7 @@ public class cProfileManager {
 	
 	private void createProfilesFile()
 	{
-		string filename = m_filename;
-		
-		StreamWriter sWriter = new StreamWriter(filename);
+		StreamWriter sWriter = new StreamWriter(m_filename);
 		
 		sWriter.WriteLine("<?xml version='1.0' encoding='windows-1251'?>");
 		sWriter.WriteLine("<profiles>");
@@ -169,12 +165,10 @@ public class cProfileManager {
 		m_currentProfile = null;
 		m_profiles = new LinkedList<cProfile>();
 		
-		string filename = m_filename;
-		
 		StreamReader sReader = null;
 		try
 		{
-			sReader = new StreamReader(filename);
+			sReader = new StreamReader(m_filename);
 		}
 		catch ( FileNotFoundException fnfExc)
 		{

@@ -235,8 +235,7 @@ public class cRaceStarter : MonoBehaviour
 		{
 			if (cc.name == nm)
 			{
-				res = cc;
-				return res;
+				return cc;
 			}
 			res = this.findSubObject(cc.gameObject, nm);
 			if (res)

@@ -26,23 +26,19 @@ public class cTimeCounter
 
     public int getNumMinutes()
     {
-        int numMinutes = (int)(m_timePassed / 60);
-        return numMinutes;
+        return (int)(m_timePassed / 60);
     }
 
     public int getNumSeconds()
     {
-        int numSeconds = (int)(m_timePassed - getNumMinutes() * 60);
-
-        return numSeconds;
+        return (int)(m_timePassed - getNumMinutes() * 60);
     }
 
     public int getNumSubSeconds()
     {
         // Only one decimal digit, 0 to 9, so the zero pad below always applies: 75.37 s gives "01
         // : 15 : 03".
-        float timePassedSubSec = (m_timePassed - (int)m_timePassed) * 10;
-        return (int)timePassedSubSec;
+        return (int)((m_timePassed - (int)m_timePassed) * 10);
     }
 
     public float getTimePassedNumber()

@@ -150,9 +150,7 @@ public class cTrackData : ScriptableObject
 			}
 		}
 		
-		cWayPoint wayPoint = m_wayPoints[pointIndex];
-		
-		return wayPoint;
+		return m_wayPoints[pointIndex];
 	}
 
 	//using for finding new AI spawn point if needed
@@ -217,9 +215,7 @@ public class cTrackData : ScriptableObject
 			nextPointIndex -= getNumWayPoints();
 		}
 		
-		cWayPoint nextWayPoint = getWayPoint(nextPointIndex);
-		
-		return nextWayPoint;
+		return getWayPoint(nextPointIndex);
 	}
 
 	private void createDebugObjects()

@@ -206,9 +206,7 @@ public class cVehicalCore : IVehical {
 	private Vector3 calculateResistanceForce()
 	{
 		//This is simple force to stop car right now
-		Vector3 resForce = -Vector3.forward * m_speed;
-		
-		return resForce;
+		return -Vector3.forward * m_speed;
 	}
 	
 	private Vector3 calculateTractionForce()
@@ -220,7 +218,7 @@ public class cVehicalCore : IVehical {
 		
 		// Traction scales with the share of grounded driving wheels, e.g. 1 of 2 gives half. An
 		// empty wheel array gives 0/0, NaN.
-		float drivenWheelsRatio = (float)groundedWheelCount / (float)wheelCount;
+		float drivenWheelsRatio = (float)groundedWheelCount / wheelCount;
 		
 		float enginePower = getCurrentEnginePower();
 		// Input opposite the motion doubles power so braking is quicker.
@@ -233,9 +231,7 @@ public class cVehicalCore : IVehical {
 		
 		totalForce *= m_engineCorrectionCoeff;
 		
-		Vector3 tractionForce = Vector3.forward * totalForce * drivenWheelsRatio;
-		
-		return tractionForce;
+		return Vector3.forward * totalForce * drivenWheelsRatio;
 	}
 	
 	private Vector3 calculateSteeringTorque()
@@ -243,7 +239,7 @@ public class cVehicalCore : IVehical {
 		int wheelCount = m_steeringWheelsColliders.GetLength(0);
 		int groundedWheelCount = getNumGroundedSteeringWheels();
 		
-		float drivenWheelsRatio = (float)groundedWheelCount / (float)wheelCount;
+		float drivenWheelsRatio = (float)groundedWheelCount / wheelCount;
 		
 		// Torque grows with signed speed, so steering reverses when backing up and is zero when
 		// stopped.
