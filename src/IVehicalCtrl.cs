@@ -57,11 +57,11 @@ public class IVehicalCtrl : MonoBehaviour
 		cWayPoint point = m_trackData.findNearestPointByTrackDirection(m_vehical.transform.position, 0);
 		// Waypoint after the nearest one; facing toward it lines the car up with the track instead
 		// of its old heading.
-		cWayPoint point2 = m_trackData.getNextWayPoint(point.index);
+		cWayPoint nextPoint = m_trackData.getNextWayPoint(point.index);
 		Vector3 newPos = point.position;
 		
 		// placed to track direction
-		Vector3 newForvard = point2.position - point.position;
+		Vector3 newForvard = nextPoint.position - point.position;
 		newForvard.Normalize();
 		
 		m_vehical.transform.position = newPos;

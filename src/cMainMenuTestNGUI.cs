@@ -24,13 +24,13 @@ public class cMainMenuTestNGUI : MonoBehaviour {
 			{
                 Debug.Log("current player: " + profileManager.getCurrentProfile().name);
 
-                string[] st;
+                string[] names;
                 // Logs the current profile and every profile name, only when the profile manager
                 // reports it is usable.
-                profileManager.getAllProfilesNames(out st);
-                for (int i = 0; i < st.Length; ++i)
+                profileManager.getAllProfilesNames(out names);
+                for (int i = 0; i < names.Length; ++i)
                 {
-                    Debug.Log(st[i]);
+                    Debug.Log(names[i]);
                 }
 			}
 			else

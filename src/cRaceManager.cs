@@ -525,13 +525,13 @@ public class cRaceManager : MonoBehaviour
 				continue;
 			}
 			
-			int currentLap = m_racers[i].currentLap;
-			int lap = m_racers[racerIndex].currentLap;
-			if (lap > currentLap)
+			int otherLap = m_racers[i].currentLap;
+			int racerLap = m_racers[racerIndex].currentLap;
+			if (racerLap > otherLap)
 			{
 				continue;
 			}
-			else if (lap < currentLap)
+			else if (racerLap < otherLap)
 			{
 				++place;
 				continue;
@@ -540,14 +540,14 @@ public class cRaceManager : MonoBehaviour
 			{
 				//same place - compare way points
 				//get surrent vehical wayp Index
-				int ownerWayPoint = m_racers[i].lastPointPassed;
-				int vehicalWayPoint = m_racers[racerIndex].lastPointPassed;
+				int otherWayPoint = m_racers[i].lastPointPassed;
+				int racerWayPoint = m_racers[racerIndex].lastPointPassed;
 
-				if (m_trackData.m_trackDirection > 0 && ownerWayPoint > vehicalWayPoint)
+				if (m_trackData.m_trackDirection > 0 && otherWayPoint > racerWayPoint)
 				{
 					++place;
 				}
-				else if (m_trackData.m_trackDirection < 0 && ownerWayPoint < vehicalWayPoint)
+				else if (m_trackData.m_trackDirection < 0 && otherWayPoint < racerWayPoint)
 				{
 					++place;
 				}

@@ -102,8 +102,8 @@ public class cRaceStarter : MonoBehaviour
 					vehical.transform.rotation = spawnRot;
 
 					//set car body color
-					cSubobjectFinder f = new cSubobjectFinder();
-					GameObject carBodyObj = f.find(vehical, "carBody");
+					cSubobjectFinder finder = new cSubobjectFinder();
+					GameObject carBodyObj = finder.find(vehical, "carBody");
 					//set random HSV mod 0..1
 					float hsv = UnityEngine.Random.Range(0f, 1f);
 					Color tintColor = new Color(
@@ -210,15 +210,15 @@ public class cRaceStarter : MonoBehaviour
 		raceMgr.letsStartRace();
 
 		//music
-		GameObject soundSource = new GameObject();
-		soundSource.name = "MusicSource";
-		AudioSource soundObj = soundSource.AddComponent<AudioSource>();
+		GameObject musicObj = new GameObject();
+		musicObj.name = "MusicSource";
+		AudioSource musicSource = musicObj.AddComponent<AudioSource>();
 		System.Random rnd = new System.Random();
 		// Next(1, 4) picks one of music01 to music03; the upper bound is exclusive.
 		string soundFile = "RaceGame/ExtremeRacersSoundtracks/music0" + rnd.Next(1, 4);
-		soundObj.clip = Resources.Load(soundFile) as AudioClip;
-		soundObj.loop = true;
-		soundObj.Play();
+		musicSource.clip = Resources.Load(soundFile) as AudioClip;
+		musicSource.loop = true;
+		musicSource.Play();
 
 		//destroy this starter script
 		Destroy(this);
@@ -231,13 +231,13 @@ public class cRaceStarter : MonoBehaviour
 	{
 		Transform res = null;
 
-		foreach(Transform cc in obj.transform)
+		foreach(Transform child in obj.transform)
 		{
-			if (cc.name == nm)
+			if (child.name == nm)
 			{
-				return cc;
+				return child;
 			}
-			res = this.findSubObject(cc.gameObject, nm);
+			res = this.findSubObject(child.gameObject, nm);
 			if (res)
 			{
 				return res;

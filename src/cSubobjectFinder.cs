@@ -32,14 +32,14 @@ public class cSubobjectFinder
 		{
 			return;
 		}
-        foreach (Transform ve in obj.transform)
+        foreach (Transform child in obj.transform)
 		{
-			if (ve.name == nm)
+			if (child.name == nm)
 			{
-				m_founded = ve;
+				m_founded = child;
 				break;
 			}
-			findSubTransform(ve.gameObject, nm);
+			findSubTransform(child.gameObject, nm);
 		}
 	}
 }

@@ -227,12 +227,12 @@ public class cTrackData : ScriptableObject
 		{
 			Vector3 curPos = m_wayPoints[i].position;
 			
-			GameObject newCube = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-			newCube.transform.position = curPos;
-			newCube.name = "wayPoint" + i;
-			Destroy(newCube.GetComponent<SphereCollider>());
+			GameObject newSphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+			newSphere.transform.position = curPos;
+			newSphere.name = "wayPoint" + i;
+			Destroy(newSphere.GetComponent<SphereCollider>());
 			
-			Radical.SetParent(newCube, wayPointsParent);
+			Radical.SetParent(newSphere, wayPointsParent);
 		}
 	}
 
@@ -251,11 +251,11 @@ public class cTrackData : ScriptableObject
 		{
 			Vector3 curPos = m_wayPoints[i].position;
 			
-			GameObject newCube = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-			newCube.transform.position = curPos;
-			Radical.SetParent(newCube, terr);
+			GameObject newSphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+			newSphere.transform.position = curPos;
+			Radical.SetParent(newSphere, terr);
 			//world coords
-			m_wayPoints[i].position = newCube.transform.position;
+			m_wayPoints[i].position = newSphere.transform.position;
 		}
 
 		GameObject.Destroy(terr);
